@@ -308,8 +308,8 @@ namespace KNmCuentBD
 		    }
 		    catch (System.ServiceModel.CommunicationException exception2)
 		    {
-			    // Failures are reported through the out values instead of an exception, so
-			    // InicializaServer does not throw on them.
+			    // Failures are reported through the out values instead of an exception; the 0 in
+			    // p_data_out lets InicializaServer tell them from a login the service answered.
 			    p_data_out = 0;
 			    p_txtError = exception2.Message;
 			    return 0;
@@ -534,7 +534,8 @@ namespace KNmCuentBD
 
         /// <summary>
         /// Rebuilds the channel from the stored address values, then replays the stored login. A
-        /// return code of 1 is treated as failure and raised with the service's error text.
+        /// return code of 1, or a communication failure or timeout (ProgramLogin then returns 0
+        /// with 0 as its data), is treated as failure and raised with the error text.
         /// Set_Appserver and ProgramLogin must both have succeeded before, or this replays null
         /// values.
         /// </summary>
@@ -543,7 +544,7 @@ namespace KNmCuentBD
             this.Set_Appserver(this.g_valueA, this.g_valueB);
             // The out results overwrite g_data_out and g_Txterror, so only the last login attempt
             // is kept.
-            if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
+            if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1 || this.g_data_out is int)
             {
                 throw new COMException(this.g_Txterror);
             }
@@ -554,13 +555,17 @@ namespace KNmCuentBD
         }
 
         /// <summary>
-        /// Stores both values so InicializaServer can rebuild the channel later. Each call replaces
-        /// the channel without closing the previous one.
+        /// Stores both values so InicializaServer can rebuild the channel later. Each call aborts
+        /// the previous channel, often faulted, before replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             this.g_valueA = valueA;
             this.g_valueB = valueB;
+            if (this.com != null)
+            {
+                ((System.ServiceModel.IClientChannel)this.com).Abort();
+            }
             this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKNmCuentWCF>(valueA, valueB).Channel;
         }
 
