@@ -89,19 +89,19 @@ namespace KNmCuentBD
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] pDataIN;
+            object[] arrDataIN;
             if (!(Data is DBNull))
             {
-                pDataIN = (object[])Data;
+                arrDataIN = (object[])Data;
             }
             else
             {
-                pDataIN = new object[1];
-                pDataIN[0] = "";
+                arrDataIN = new object[1];
+                arrDataIN[0] = "";
             }
             try
             {
-                return this.com.AS_DataRequest(ProviderName, pDataIN);
+                return this.com.AS_DataRequest(ProviderName, arrDataIN);
             }
             catch (System.ServiceModel.FaultException exception)
             {
@@ -110,7 +110,7 @@ namespace KNmCuentBD
             catch (System.ServiceModel.CommunicationException)
             {
                 this.InicializaServer();
-                return this.com.AS_DataRequest(ProviderName, pDataIN);
+                return this.com.AS_DataRequest(ProviderName, arrDataIN);
             }
             catch (TimeoutException exception2)
             {
@@ -217,20 +217,20 @@ namespace KNmCuentBD
             {
                 Params = "";
             }
-            object[] pataIN;
+            object[] arrParams;
             object obj2;
             if ((Params is object[]) && !(Params is DBNull))
             {
-                pataIN = (object[])Params;
+                arrParams = (object[])Params;
             }
             else
             {
-                pataIN = new object[1];
-                pataIN[0] = Params;
+                arrParams = new object[1];
+                arrParams[0] = Params;
             }
             try
             {
-                obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pataIN, ref OwnerData);
+                obj2 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 // The ref array from the service is deliberately not copied back; the caller sees
                 // "".
                 Params = "";
@@ -242,10 +242,10 @@ namespace KNmCuentBD
             }
             catch (System.ServiceModel.CommunicationException)
             {
-                // One retry after reconnecting; pataIN has already been converted, so the same
+                // One retry after reconnecting; arrParams has already been converted, so the same
                 // payload is sent again.
                 this.InicializaServer();
-                object obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref pataIN, ref OwnerData);
+                object obj3 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 Params = "";
                 return obj3;
             }
@@ -296,9 +296,8 @@ namespace KNmCuentBD
 			    // Saved before the cast and before the call, so even a failed attempt replaces the
 			    // payload used by later reconnections.
 			    this.g_data_in = p_data_in;
-			    object[] pDataIN = (object[]) p_data_in;
 			    object[] pDataOUT;
-			    int num = this.com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+			    int num = this.com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
 			    p_data_out = pDataOUT;
 			    return num;
 		    }
@@ -332,20 +331,20 @@ namespace KNmCuentBD
         /// </summary>
         public int Generic(object pDataIN, out object pDataOUT)
         {
-            object[] pataIN;
+            object[] arrDataIN;
             if (pDataIN is DBNull)
             {
-                pataIN = new object[1];
-                pataIN[0] = "";
+                arrDataIN = new object[1];
+                arrDataIN[0] = "";
             }
             else
             {
-                pataIN = (object[])pDataIN;
+                arrDataIN = (object[])pDataIN;
             }
             try
             {
                 object[] objArray;
-                int num = this.com.Generic(pataIN, out objArray);
+                int num = this.com.Generic(arrDataIN, out objArray);
                 pDataOUT = objArray;
                 return num;
             }
@@ -419,9 +418,8 @@ namespace KNmCuentBD
         {
             try
             {
-                object[] objArray = (object[])pArrPrograma;
                 object[] objArray2;
-                this.com.BuscarPathProgramaArreglo(objArray, pStParams, pStTipUsua, pStCodUsua, out objArray2);
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out objArray2);
                 pDataOUT = objArray2;
             }
             catch (System.ServiceModel.FaultException exception)
@@ -498,9 +496,8 @@ namespace KNmCuentBD
         {
             try
             {
-                object[] pataIN = (object[])pDataIN;
                 object[] objArray;
-                int num = this.com.EjecutarSQL(pataIN, out objArray, out pStError);
+                int num = this.com.EjecutarSQL((object[])pDataIN, out objArray, out pStError);
                 pDataOUT = objArray;
                 return num;
             }
@@ -511,18 +508,16 @@ namespace KNmCuentBD
             catch (System.ServiceModel.CommunicationException)
             {
                 this.InicializaServer();
-                object[] pataIN2 = (object[])pDataIN;
                 object[] objArray2;
-                int num2 = this.com.EjecutarSQL(pataIN2, out objArray2, out pStError);
+                int num2 = this.com.EjecutarSQL((object[])pDataIN, out objArray2, out pStError);
                 pDataOUT = objArray2;
                 return num2;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object[] objArray3 = (object[])pDataIN;
                 object[] objArray4;
-                int num3 = this.com.EjecutarSQL(objArray3, out objArray4, out pStError);
+                int num3 = this.com.EjecutarSQL((object[])pDataIN, out objArray4, out pStError);
                 pDataOUT = objArray4;
                 return num3;
             }
@@ -583,7 +578,7 @@ namespace KNmCuentBD
                 }
                 else
                 {
-                    ((System.ServiceModel.ICommunicationObject)((System.ServiceModel.IClientChannel)this.com)).Close();
+                    ((System.ServiceModel.IClientChannel)this.com).Close();
                 }
             }
         }
