@@ -20,8 +20,8 @@ namespace KNmCuentBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         /// <summary>
         /// Text shown to the COM caller when a timeout or communication failure is not retried; the
         /// client displays it as-is.
@@ -536,7 +536,7 @@ namespace KNmCuentBD
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(this.g_valueA, this.g_valueB);
+            this.Set_Appserver(this.g_host, this.g_port);
             // The out results overwrite g_data_out and g_Txterror, so only the last login attempt
             // is kept.
             if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1 || this.g_data_out is int)
@@ -550,13 +550,13 @@ namespace KNmCuentBD
         }
 
         /// <summary>
-        /// Stores both values so InicializaServer can rebuild the channel later. Each call aborts
-        /// the previous channel, often faulted, before replacing it.
+        /// Stores the host (valueA) and port (valueB) so InicializaServer can rebuild the channel
+        /// later. Each call aborts the previous channel, often faulted, before replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_host = valueA;
+            this.g_port = valueB;
             if (this.com != null)
             {
                 ((System.ServiceModel.IClientChannel)this.com).Abort();
