@@ -343,9 +343,9 @@ namespace KNmCuentBD
             }
             try
             {
-                object[] objArray;
-                int num = this.com.Generic(arrDataIN, out objArray);
-                pDataOUT = objArray;
+                object[] arrDataOUT;
+                int num = this.com.Generic(arrDataIN, out arrDataOUT);
+                pDataOUT = arrDataOUT;
                 return num;
             }
             catch (System.ServiceModel.FaultException exception)
@@ -418,9 +418,9 @@ namespace KNmCuentBD
         {
             try
             {
-                object[] objArray2;
-                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out objArray2);
-                pDataOUT = objArray2;
+                object[] arrDataOUT;
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out arrDataOUT);
+                pDataOUT = arrDataOUT;
             }
             catch (System.ServiceModel.FaultException exception)
             {
@@ -496,9 +496,9 @@ namespace KNmCuentBD
         {
             try
             {
-                object[] objArray;
-                int num = this.com.EjecutarSQL((object[])pDataIN, out objArray, out pStError);
-                pDataOUT = objArray;
+                object[] arrDataOUT;
+                int num = this.com.EjecutarSQL((object[])pDataIN, out arrDataOUT, out pStError);
+                pDataOUT = arrDataOUT;
                 return num;
             }
             catch (System.ServiceModel.FaultException exception)
@@ -508,18 +508,18 @@ namespace KNmCuentBD
             catch (System.ServiceModel.CommunicationException)
             {
                 this.InicializaServer();
-                object[] objArray2;
-                int num2 = this.com.EjecutarSQL((object[])pDataIN, out objArray2, out pStError);
-                pDataOUT = objArray2;
-                return num2;
+                object[] arrDataOUT;
+                int num = this.com.EjecutarSQL((object[])pDataIN, out arrDataOUT, out pStError);
+                pDataOUT = arrDataOUT;
+                return num;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object[] objArray4;
-                int num3 = this.com.EjecutarSQL((object[])pDataIN, out objArray4, out pStError);
-                pDataOUT = objArray4;
-                return num3;
+                object[] arrDataOUT;
+                int num = this.com.EjecutarSQL((object[])pDataIN, out arrDataOUT, out pStError);
+                pDataOUT = arrDataOUT;
+                return num;
             }
             catch (Exception exception3)
             {
